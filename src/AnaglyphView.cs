@@ -38,6 +38,16 @@ namespace JalsaNo
 
 		public System.Drawing.Point AnaShift { get { return anaShift; } set { anaShift = value; } }
 
+		/// <summary>
+		/// Creates the view and its controller, starting in the given anaglyph scheme.
+		/// </summary>
+		public AnaglyphView(AnaModes mode)
+		{
+			InitializeComponent();
+			AnaController = new AnaControl(this, mode);
+			AnaController.CurrentMode = mode;
+		}
+
 		public void ShowAna()
 		{
 			int hrange;

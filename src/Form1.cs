@@ -1011,6 +1011,7 @@ namespace JalsaNo
 			SelectionRect.SelectionTypes _tSelTypeR = selectionRectRight.SelectionType;
 
 			string fnStringL = selectionRectLeft.FilePath;
+			string fnStringR = selectionRectRight.FilePath;
 
 			selectionRectLeft.UnInitializeComponent();
 			selectionRectLeft = null;
@@ -1023,7 +1024,7 @@ namespace JalsaNo
 			selectionRectLeft.PictureBox = this.pictureBox1;
 			selectionRectLeft.InitializeComponent();
 			selectionRectLeft.Selection = selTypeR;
-			selectionRectLeft.FilePath = fnStringL;
+			selectionRectLeft.FilePath = fnStringR;
 
 			selectionRectRight.UnInitializeComponent();
 			selectionRectRight = null;
