@@ -47,7 +47,7 @@ namespace JalsaNo.Tests
 		}
 
 		[Fact]
-		public void PreviewShowsTheRedCyanAnaglyphOfBothCropsAndNeedsBothPictures()
+		public void PreviewShowsTheRedCyanAnaglyphOfBothCropsAndNeedsBothPicturesAndACrop()
 		{
 			using (Form1 form = Ui.Open(Ui.Picture("one.png", 100, 100, LeftColor), null))
 			{
@@ -55,6 +55,8 @@ namespace JalsaNo.Tests
 			}
 			using (Form1 form = OpenPair("preview"))
 			{
+				// Without a crop there is nothing to cut.
+				Ui.Answer(() => Ui.Click(form, "menuItem5_Click"), Ui.Expect("Invalid Selection"));
 				AnaglyphView view = Preview(form);
 				Assert.True(view.Visible);
 				Assert.Equal(AnaModes.RedCyanFullColor, view.AnaController.CurrentMode);
