@@ -14,15 +14,14 @@ namespace JalsaNo.Tests
 			return Ui.Open(Ui.Picture(name + "-left.png", 300, 300, Color.White), Ui.Picture(name + "-right.png", 300, 300, Color.White));
 		}
 
-		static void AssertCrop(UnitCrop crop, float left, float top, float right, float bottom)
+		/// <summary>
+		/// Checks the crop's edges, given in pixels of a box of the given size.
+		/// </summary>
+		static void AssertCrop(UnitCrop crop, float size, float left, float top, float right, float bottom)
 		{
-			Assert.Equal(new[] { left, top, right, bottom }, new[] { crop.Left, crop.Top, crop.Right, crop.Bottom }, new FloatComparer());
-		}
-
-		class FloatComparer : System.Collections.Generic.IEqualityComparer<float>
-		{
-			public bool Equals(float a, float b) { return System.Math.Abs(a - b) < 0.0001; }
-			public int GetHashCode(float a) { return 0; }
+			float[] expected = { left, top, right, bottom }, actual = { crop.Left * size, crop.Top * size, crop.Right * size, crop.Bottom * size };
+			for (int i = 0; i < 4; i++)
+				Assert.InRange(actual[i], expected[i] - 0.01f, expected[i] + 0.01f);
 		}
 
 		[Fact]
@@ -33,15 +32,15 @@ namespace JalsaNo.Tests
 				PictureBox box = Ui.Get<PictureBox>(form, "pictureBox1");
 				float size = box.Width;
 				Ui.Drag(box, 20, 30, 120, 90);
-				AssertCrop(form.SelectionRectLeft.Selection, 20 / size, 30 / size, 120 / size, 90 / size);
-				AssertCrop(form.SelectionRectRight.Selection, 20 / size, 30 / size, 120 / size, 90 / size);
+				AssertCrop(form.SelectionRectLeft.Selection, size, 20, 30, 120, 90);
+				AssertCrop(form.SelectionRectRight.Selection, size, 20, 30, 120, 90);
 				Assert.True(FileTests.RedNear(Ui.Snapshot(box), 70, 30));
 				Assert.True(FileTests.RedNear(Ui.Snapshot(Ui.Get<PictureBox>(form, "pictureBox2")), 70, 30));
 
 				Ui.Get<ComboBox>(form, "cbSelectionStyle").SelectedIndex = 1;
 				Ui.Drag(box, 20, 30, 120, 90);
 				// Holmes: as wide as it is high, and the top bends up by a tenth of the width.
-				AssertCrop(form.SelectionRectLeft.Selection, 20 / size, 30 / size, 80 / size, 90 / size);
+				AssertCrop(form.SelectionRectLeft.Selection, size, 20, 30, 80, 90);
 				Bitmap shown = Ui.Snapshot(box);
 				Assert.True(FileTests.RedNear(shown, 50, 23));
 				Assert.False(FileTests.RedNear(shown, 50, 31));
@@ -56,8 +55,8 @@ namespace JalsaNo.Tests
 				float size = Ui.Get<PictureBox>(form, "pictureBox1").Width;
 				Ui.Drag(Ui.Get<PictureBox>(form, "pictureBox1"), 20, 30, 120, 90);
 				Ui.Drag(Ui.Get<PictureBox>(form, "pictureBox2"), 200, 200, 210, 205);
-				AssertCrop(form.SelectionRectRight.Selection, 30 / size, 35 / size, 130 / size, 95 / size);
-				AssertCrop(form.SelectionRectLeft.Selection, 20 / size, 30 / size, 120 / size, 90 / size);
+				AssertCrop(form.SelectionRectRight.Selection, size, 30, 35, 130, 95);
+				AssertCrop(form.SelectionRectLeft.Selection, size, 20, 30, 120, 90);
 			}
 		}
 
@@ -70,8 +69,8 @@ namespace JalsaNo.Tests
 				float size = box.Width;
 				Ui.Drag(box, 20, 30, 120, 90);
 				Ui.Drag(box, 70, 60, 80, 70);
-				AssertCrop(form.SelectionRectLeft.Selection, 30 / size, 40 / size, 130 / size, 100 / size);
-				AssertCrop(form.SelectionRectRight.Selection, 20 / size, 30 / size, 120 / size, 90 / size);
+				AssertCrop(form.SelectionRectLeft.Selection, size, 30, 40, 130, 100);
+				AssertCrop(form.SelectionRectRight.Selection, size, 20, 30, 120, 90);
 
 				Ui.Mouse(box, "Move", 131, 101, MouseButtons.None);
 				Assert.Same(Ui.Get<Cursor>(form.SelectionRectLeft, "CursorLR"), box.Cursor);
@@ -79,13 +78,13 @@ namespace JalsaNo.Tests
 				Assert.Same(Cursors.Default, box.Cursor);
 
 				Ui.Drag(box, 130, 100, 150, 110);
-				AssertCrop(form.SelectionRectLeft.Selection, 30 / size, 40 / size, 150 / size, 110 / size);
+				AssertCrop(form.SelectionRectLeft.Selection, size, 30, 40, 150, 110);
 
 				// A Holmes crop stays square: its height sets its width.
 				Ui.Get<ComboBox>(form, "cbSelectionStyle").SelectedIndex = 1;
 				Ui.Drag(box, 20, 30, 80, 90);
 				Ui.Drag(box, 20, 30, 10, 10);
-				AssertCrop(form.SelectionRectLeft.Selection, 0, 10 / size, 80 / size, 90 / size);
+				AssertCrop(form.SelectionRectLeft.Selection, size, 0, 10, 80, 90);
 			}
 		}
 
@@ -98,7 +97,7 @@ namespace JalsaNo.Tests
 				float size = box.Width;
 				Ui.Drag(box, 20, 30, 120, 90);
 				Ui.Drag(box, 150, 150, box.Width + box.Left + 20, 200);
-				AssertCrop(form.SelectionRectLeft.Selection, 20 / size, 30 / size, 120 / size, 90 / size);
+				AssertCrop(form.SelectionRectLeft.Selection, size, 20, 30, 120, 90);
 
 				Ui.Get<ComboBox>(form, "cbSelectionStyle").SelectedIndex = 1;
 				Assert.True(form.SelectionRectLeft.Selection.IsEmpty());
