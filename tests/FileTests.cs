@@ -76,19 +76,29 @@ namespace JalsaNo.Tests
 		}
 
 		[Fact]
-		public void SwapExchangesThePicturesAndTheirCropsAndNeedsBoth()
+		public void SwapExchangesThePicturesTheirCropsAndOpenPreviewsAndNeedsBoth()
 		{
 			using (Form1 form = Ui.Open(Ui.Picture("swap-left.png", 300, 300, Red), null))
 			{
 				Ui.Answer(() => Ui.Click(form, "menuItem7_Click"), Ui.Expect("Can't swap unless there's both left and right image"));
 				Ui.Drop(form, "pictureBox2_DragDrop", Ui.Picture("swap-right.png", 300, 300, Green));
+				Ui.Get<ComboBox>(form, "cbSelectionStyle").SelectedIndex = 1;
 				form.SelectionRectLeft.Selection = new UnitCrop(0.1f, 0.1f, 0.5f, 0.5f);
 				form.SelectionRectRight.Selection = new UnitCrop(0.2f, 0.3f, 0.6f, 0.7f);
+				Ui.Click(form, "menuItem5_Click");
+				Ui.Get<ComboBox>(Ui.Get<AnaglyphView>(form, "anaglyphColorForm"), "cbAnaMode").SelectedIndex = 3;
+				Ui.Click(form, "menuItem13_Click");
 				Ui.Click(form, "menuItem7_Click");
 				Ui.AssertColor(Green, Center(form.SourceImageLeft));
 				Ui.AssertColor(Red, Center(form.SourceImageRight));
 				Assert.Equal(0.3f, form.SelectionRectLeft.Selection.Left);
 				Assert.Equal(0.1f, form.SelectionRectRight.Selection.Left);
+				// Open previews are made again from the swapped pair, the anaglyph in its scheme.
+				AnaglyphView anaglyph = Ui.Get<AnaglyphView>(form, "anaglyphColorForm");
+				Assert.Equal(AnaModes.RedCyanBlackWhite, anaglyph.AnaController.CurrentMode);
+				Assert.True(anaglyph.Visible);
+				Assert.True(Ui.Get<StereoCardForm>(form, "stereoCardForm").Visible);
+				Ui.AssertColor(Green, Center(Ui.Get<StereoCardForm>(form, "stereoCardForm").StereoController.LeftBitmap));
 				// A new crop drawn on the left reloads the left picture from its file: still the
 				// swapped one.
 				Ui.Drag(Ui.Get<PictureBox>(form, "pictureBox1"), 20, 20, 100, 100);
