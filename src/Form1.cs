@@ -727,8 +727,10 @@ namespace JalsaNo
 
 			Bitmap bitmap3 = new Bitmap(dWidth, dHeight, PixelFormat.Format32bppRgb);
 			// The canvas keeps the source DPI so the padded image prints at the same physical
-			// scale as the original.
-			bitmap3.SetResolution(sourceImageLeft.HorizontalResolution, sourceImageLeft.VerticalResolution);
+			// scale as the original. A source without a stored DPI reports 0, and then the
+			// canvas keeps its own.
+			if (sourceImageLeft.HorizontalResolution > 0 && sourceImageLeft.VerticalResolution > 0)
+				bitmap3.SetResolution(sourceImageLeft.HorizontalResolution, sourceImageLeft.VerticalResolution);
 			Graphics graphics3 = Graphics.FromImage(bitmap3);
 			graphics3.Clear(Color.Gray);
 			graphics3.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -750,7 +752,8 @@ namespace JalsaNo
 			pictureBox1.Image = imageLeft;
 
 			bitmap3 = new Bitmap(dWidth, dHeight, PixelFormat.Format32bppRgb);
-			bitmap3.SetResolution(sourceImageRight.HorizontalResolution, sourceImageRight.VerticalResolution);
+			if (sourceImageRight.HorizontalResolution > 0 && sourceImageRight.VerticalResolution > 0)
+				bitmap3.SetResolution(sourceImageRight.HorizontalResolution, sourceImageRight.VerticalResolution);
 			graphics3 = Graphics.FromImage(bitmap3);
 			graphics3.Clear(Color.Gray);
 			graphics3.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -1025,6 +1028,7 @@ namespace JalsaNo
 			selectionRectLeft.InitializeComponent();
 			selectionRectLeft.Selection = selTypeR;
 			selectionRectLeft.FilePath = fnStringR;
+			this.ImageLeftPath = fnStringR;
 
 			selectionRectRight.UnInitializeComponent();
 			selectionRectRight = null;
@@ -1036,6 +1040,7 @@ namespace JalsaNo
 			selectionRectRight.InitializeComponent();
 			selectionRectRight.Selection = selTypeL;
 			selectionRectRight.FilePath = fnStringL;
+			this.ImageRightPath = fnStringL;
 
 			if (this.IsAnaglyphViewVisible())
 			{

@@ -50,9 +50,10 @@ namespace JalsaNo.Tests
 		public void PicturesOfDifferentSizesArePaddedAndOneCropCutsTheSamePlaceOfBoth()
 		{
 			// The right picture is the left one's upper left quarter, so once it is centred on the
-			// left one's size, both blue blocks stand at the same place.
-			string left = Ui.Picture("big.png", 400, 200, Color.White, g => g.FillRectangle(Brushes.Blue, 100, 50, 50, 50));
-			string right = Ui.Picture("small.png", 200, 100, Color.White, g => g.FillRectangle(Brushes.Blue, 0, 0, 50, 50));
+			// left one's size, both blue blocks stand at the same place. Both are JPEGs without a
+			// stored resolution.
+			string left = Ui.Picture("big.jpg", 400, 200, Color.White, g => g.FillRectangle(Brushes.Blue, 100, 50, 50, 50));
+			string right = Ui.Picture("small.jpg", 200, 100, Color.White, g => g.FillRectangle(Brushes.Blue, 0, 0, 50, 50));
 			using (Form1 form = Ui.Open(left, right))
 			{
 				Assert.Equal(new Size(400, 200), form.SourceImageLeft.Size);
@@ -66,10 +67,11 @@ namespace JalsaNo.Tests
 				{
 					// 50 pixels grown by half the slop ratio on each side: 3 pixels.
 					Assert.Equal(new Size(56, 56), crop.Size);
-					Ui.AssertColor(Color.Blue, crop.GetPixel(4, 4));
-					Ui.AssertColor(Color.Blue, crop.GetPixel(51, 51));
+					// JPEG tints the block's outer pixels, so these stand two pixels in and allow some.
+					Ui.AssertColor(Color.Blue, crop.GetPixel(5, 5), 20);
+					Ui.AssertColor(Color.Blue, crop.GetPixel(50, 50), 20);
 				}
-				Ui.AssertColor(Color.White, anaglyph.LeftBitmap.GetPixel(1, 1));
+				Ui.AssertColor(Color.White, anaglyph.LeftBitmap.GetPixel(0, 0), 20);
 				// Outside the small picture is the gray padding.
 				Ui.AssertColor(Color.Gray, anaglyph.RightBitmap.GetPixel(1, 1));
 			}
@@ -78,10 +80,12 @@ namespace JalsaNo.Tests
 		[Fact]
 		public void SwapExchangesThePicturesTheirCropsAndOpenPreviewsAndNeedsBoth()
 		{
-			using (Form1 form = Ui.Open(Ui.Picture("swap-left.png", 300, 300, Red), null))
+			string left = Ui.Picture("swap-left.png", 300, 300, Red), right = Ui.Picture("swap-right.png", 300, 300, Green);
+			string project = Path.Combine(Ui.Folder, "swapped.c3d");
+			using (Form1 form = Ui.Open(left, null))
 			{
 				Ui.Answer(() => Ui.Click(form, "menuItem7_Click"), Ui.Expect("Can't swap unless there's both left and right image"));
-				Ui.Drop(form, "pictureBox2_DragDrop", Ui.Picture("swap-right.png", 300, 300, Green));
+				Ui.Drop(form, "pictureBox2_DragDrop", right);
 				Ui.Get<ComboBox>(form, "cbSelectionStyle").SelectedIndex = 1;
 				form.SelectionRectLeft.Selection = new UnitCrop(0.1f, 0.1f, 0.5f, 0.5f);
 				form.SelectionRectRight.Selection = new UnitCrop(0.2f, 0.3f, 0.6f, 0.7f);
@@ -93,6 +97,10 @@ namespace JalsaNo.Tests
 				Ui.AssertColor(Red, Center(form.SourceImageRight));
 				Assert.Equal(0.3f, form.SelectionRectLeft.Selection.Left);
 				Assert.Equal(0.1f, form.SelectionRectRight.Selection.Left);
+				// A project saved now names the pair as it is shown.
+				Ui.Answer(() => Ui.Click(form, "menuItem14_Click"), Ui.File(project));
+				Assert.Contains("<LeftFile path=\"" + right + "\">", File.ReadAllText(project));
+				Assert.Contains("<RightFile path=\"" + left + "\">", File.ReadAllText(project));
 				// Open previews are made again from the swapped pair, the anaglyph in its scheme.
 				AnaglyphView anaglyph = Ui.Get<AnaglyphView>(form, "anaglyphColorForm");
 				Assert.Equal(AnaModes.RedCyanBlackWhite, anaglyph.AnaController.CurrentMode);
