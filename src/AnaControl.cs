@@ -31,6 +31,8 @@ namespace JalsaNo
 			set
 			{
 				leftBitmap = value;
+				if (leftDisplayBitmap != null)
+					leftDisplayBitmap.Dispose();
 
 				int mode = 1;
 				switch (CurrentMode)
@@ -93,6 +95,8 @@ namespace JalsaNo
 				}
 
 				rightBitmap = value;
+				if (rightDisplayBitmap != null)
+					rightDisplayBitmap.Dispose();
 				rightDisplayBitmap = ImageHelpers.MakeDisplayAnaComponent(new Size(640, 640), rightBitmap,
 																				0,
 																				mode, CurrentMode);
@@ -120,7 +124,10 @@ namespace JalsaNo
 
 			if (bitmap != null)
 			{
+				Image old = View.PictureBox.Image;
 				View.PictureBox.Image = bitmap;
+				if (old != null)
+					old.Dispose();
 			}
 		}
 

@@ -74,7 +74,10 @@ namespace JalsaNo
 
 			if (bitmap != null)
 			{
+				Image old = PictureBox.Image;
 				PictureBox.Image = bitmap;
+				if (old != null)
+					old.Dispose();
 			}
 		}
 
@@ -147,6 +150,11 @@ namespace JalsaNo
 			}
 
 			bitmap = help.MakeAnaglyph(left, right, saveShift, AnaController.SlopRatio, true, mode);
+			// The adjusted copies made above are released; the controller's own images stay.
+			if (left != AnaController.LeftBitmap)
+				left.Dispose();
+			if (right != AnaController.RightBitmap)
+				right.Dispose();
 
 			SaveFileDialog fd = new SaveFileDialog();
 
@@ -166,6 +174,7 @@ namespace JalsaNo
 								JpegQuality jq = new JpegQuality();
 								jq.ShowDialog(this);
 								int quality = jq.Quality;
+								jq.Dispose();
 								ImageCodecInfo myImageCodecInfo;
 								System.Drawing.Imaging.Encoder myEncoder;
 								EncoderParameter myEncoderParameter;
@@ -203,6 +212,8 @@ namespace JalsaNo
 					MessageBox.Show("Problem saving file");
 				}
 			}
+			fd.Dispose();
+			bitmap.Dispose();
 		}
 		
 

@@ -338,8 +338,9 @@ namespace JalsaNo
 
 		/// <summary>
 		/// Loads a saved project and rebuilds both images and their selections from it. It returns
-		/// false only when the root element is missing or misnamed. A missing attribute or a bad
-		/// number throws instead, and the menu handler catches that.
+		/// false when the root element is missing or misnamed, or when a picture it names cannot
+		/// be opened. A missing attribute or a bad number throws instead, and the menu handler
+		/// catches that.
 		/// </summary>
 		private bool OpenProject(string fileName)
 		{
@@ -372,7 +373,8 @@ namespace JalsaNo
 					string leftPath = node.Attributes.GetNamedItem("path").Value;
 					// Passing false keeps the style just read from the file. Passing true would
 					// reset the combo box to Arbitrary.
-					openFileLeft(leftPath, false);
+					if (!openFileLeft(leftPath, false))
+						return false;
 
 					foreach( XmlNode node2 in node)
 					{
@@ -395,7 +397,8 @@ namespace JalsaNo
 					// Unlike the Open menu and drag-drop paths, the project load never calls
 					// CheckSizes. The sources keep their own sizes, and CalculateOffsets handles
 					// the difference at crop time.
-					openFileRight(rightPath, false );
+					if (!openFileRight(rightPath, false ))
+						return false;
 					
 					foreach( XmlNode node2 in node)
 					{
@@ -419,11 +422,13 @@ namespace JalsaNo
 		/// <summary>
 		/// Writes the declaration, then a JalsaNoProject root with a style attribute. Under
 		/// it go a LeftFile and a RightFile element, each with a path attribute and one Selection
-		/// child holding unit-space left, top, right and bottom. Both selection rectangles must
-		/// exist before this is called.
+		/// child holding unit-space left, top, right and bottom. It returns false while either
+		/// selection rectangle is missing, that is before both pictures are open.
 		/// </summary>
 		private bool SaveProject(string filename)
 		{
+			if (selectionRectLeft == null || selectionRectRight == null)
+				return false;
 			XmlDocument xml = new XmlDocument();
 
 			// Make the document's child be the XML document declaration
@@ -506,35 +511,35 @@ namespace JalsaNo
 
 		/// <summary>
 		/// Loads one image into the left slot. On success the path is recorded. On any failure the
-		/// path stays null and the method returns false, which callers use to decide whether the
-		/// other side needs reloading.
+		/// shown picture, its crop and its path stay as they were and the method returns false,
+		/// which callers use to decide whether the other side needs reloading.
 		/// </summary>
 		private bool openFileLeft( string filePath, bool setStyle)
 		{
-			// The path is cleared first so a failed load never leaves the old path pointing at a
-			// file that is not shown.
-			this.ImageLeftPath = null;
 			bool result = false;
 			try
 			{
+                //////////////////////////////////////////////
+				// Establish the ORIGINAL Picture. It is loaded before anything else is changed, and
+				// the property releases the old one.
+				SourceImageLeft = new Bitmap(filePath);
+
                 // This was originally declared as a local var. When all references to that local var
                 // were gone, that was when the file could get closed. But using the objects as a local
                 // var was a mistake. It should be a member var. This is a bit more logical.
                 if (selectionRectLeft != null)
                     selectionRectLeft.UnInitializeComponent();
 
-
-                //////////////////////////////////////////////
-				// Establish the ORIGINAL Picture
-				sourceImageLeft = new Bitmap(filePath);
-
 				//////////////////////////////////////////////
 				// Establish the SHRUNKEN picture
+				Bitmap oldImage = imageLeft;
                 imageLeft = ImageHelpers.ShrinkToFit(pictureBox1.Size, sourceImageLeft);
             
 				// The picture box displays the shrunken copy, while crops and previews always work
 				// from the full-size source image.
 				pictureBox1.Image = imageLeft;
+				if (oldImage != null)
+					oldImage.Dispose();
 
 				// Now create this object helper thingie
 				selectionRectLeft = new SelectionRect(this, false, SelectionRect.SelectionTypes.Arbitrary, true );
@@ -565,26 +570,27 @@ namespace JalsaNo
 
 		private bool openFileRight(string filePath, bool setStyle )
 		{
-			this.ImageRightPath = null;
 			bool result = false;
 			try
 			{
+				//////////////////////////////////////////////
+				// Establish the ORIGINAL Picture
+				SourceImageRight = new Bitmap(filePath);
+
                 // This was originally declared as a local var. When all references to that local var
                 // were gone, that was when the file could get closed. But using the objects as a local
                 // var was a mistake. It should be a member var. This is a bit more logical.
                 if (selectionRectRight != null)
                     selectionRectRight.UnInitializeComponent();
 
-
-				//////////////////////////////////////////////
-				// Establish the ORIGINAL Picture
-				sourceImageRight = new Bitmap(filePath);
-
 				/////////////////////////////////////////////
 				// Establish the SHRUNKEN picture
 				//
+				Bitmap oldImage = imageRight;
                 imageRight = ImageHelpers.ShrinkToFit(pictureBox1.Size, sourceImageRight);
 				pictureBox2.Image = imageRight;
+				if (oldImage != null)
+					oldImage.Dispose();
 
 				// Now create this object helper thingie
 				this.selectionRectRight = new SelectionRect(this, true, SelectionRect.SelectionTypes.Arbitrary, false );
@@ -745,9 +751,8 @@ namespace JalsaNo
                             new Rectangle(0, 0, sourceImageLeft.Width, sourceImageLeft.Height),
                             GraphicsUnit.Pixel);
 			graphics3.Dispose();
-			// The field is assigned directly, not through the property, so the replaced source
-			// bitmap is not disposed here.
-			sourceImageLeft = bitmap3;
+			// The property releases the replaced source bitmap.
+			SourceImageLeft = bitmap3;
             imageLeft = ImageHelpers.ShrinkToFit(pictureBox1.Size, sourceImageLeft);
 			pictureBox1.Image = imageLeft;
 
@@ -768,7 +773,7 @@ namespace JalsaNo
                             new Rectangle(0, 0, sourceImageRight.Width, sourceImageRight.Height),
                             GraphicsUnit.Pixel);
 			graphics3.Dispose();
-			sourceImageRight = bitmap3;
+			SourceImageRight = bitmap3;
             imageRight = ImageHelpers.ShrinkToFit(pictureBox2.Size, sourceImageRight);
             pictureBox2.Image = imageRight;
 		}
@@ -905,10 +910,10 @@ namespace JalsaNo
 		public void Print()
 		{
 			// equation that took from positive rect to source image size
-			Rectangle bounds1 = ImageHelpers.GetScaleBoundRect(pictureBox1.Size, sourceImageRight);
+			Rectangle bounds1 = ImageHelpers.GetScaleBoundRect(pictureBox1.Size, sourceImageLeft);
 
 			// equation that took from positive rect to source image size
-			Rectangle bounds2 = ImageHelpers.GetScaleBoundRect(pictureBox2.Size, sourceImageLeft);
+			Rectangle bounds2 = ImageHelpers.GetScaleBoundRect(pictureBox2.Size, sourceImageRight);
 
 			if (selectionRectLeft.Selection == null)
 			{
@@ -1063,13 +1068,17 @@ namespace JalsaNo
 		{
             try
 			{
-                // Only the first dropped file is used. Any failure is written to the console and
-                // not shown to the user.
+                // Only the first dropped file is used. A file that is no image gets the same
+                // message as in the Open menu; any other failure is written to the console.
                 Array a = (Array)e.Data.GetData(DataFormats.FileDrop);
                 if (a != null)
                 {
                     string s = a.GetValue(0).ToString();
-                    openFileLeft(s, true);
+                    if (!openFileLeft(s, true))
+                    {
+                        MessageBox.Show("Unable to open file");
+                        return;
+                    }
                     // The other side is reloaded so that CheckSizes starts from both original
                     // files, the same as in the Open menu handlers.
                     if (this.ImageRightPath != null)
@@ -1100,7 +1109,11 @@ namespace JalsaNo
                 if (a != null)
                 {
                     string s = a.GetValue(0).ToString();
-                    openFileRight(s, true);
+                    if (!openFileRight(s, true))
+                    {
+                        MessageBox.Show("Unable to open file");
+                        return;
+                    }
                     if (this.ImageLeftPath != null)
                         openFileLeft(this.ImageLeftPath, true);
 
@@ -1130,6 +1143,7 @@ namespace JalsaNo
 		{
 			Form aboutBox = new About();
 			aboutBox.ShowDialog(this);
+			aboutBox.Dispose();
 		}
 
 		private void menuItem13_Click(object sender, System.EventArgs e)

@@ -160,6 +160,10 @@ namespace JalsaNo
         {
             if (pictureBox.Image != null)
             {
+                if (staticPenRubout != null)
+                    staticPenRubout.Dispose();
+                if (staticTextureBrush != null)
+                    staticTextureBrush.Dispose();
                 staticTextureBrush = new TextureBrush(pictureBox.Image);
                 // The rubout pen is two pixels wider than the outline pen, so repainting from the
                 // image covers the whole drawn line.
@@ -174,6 +178,10 @@ namespace JalsaNo
         {
             if (img != null)
             {
+                if (staticPenRubout != null)
+                    staticPenRubout.Dispose();
+                if (staticTextureBrush != null)
+                    staticTextureBrush.Dispose();
                 staticTextureBrush = new TextureBrush(img);
                 // Same as the overload above, but samples the given image instead of the one shown
                 // in the picture box.
@@ -254,10 +262,11 @@ namespace JalsaNo
         public void DrawSelection()
         {
             // Same save, clear and restore of bDone as the overload above, here drawing on a fresh
-            // picture box Graphics.
+            // picture box Graphics that is released afterwards.
             bool mDone = bDone;
             bDone = false;
-            DrawXorSelection(Pg1, Selection, false);
+            using (Graphics g = Pg1)
+                DrawXorSelection(g, Selection, false);
             bDone = mDone;
         }
 
@@ -330,8 +339,8 @@ namespace JalsaNo
         /// </summary>
         private Cursor CursorUR = new Cursor("resize_ne.cur");
         private Cursor CursorUL = new Cursor("resize_nw.cur");
-        private Cursor CursorLL = new Cursor("resize_nw.cur");
-        private Cursor CursorLR = new Cursor("resize_ne.cur");
+        private Cursor CursorLL = new Cursor("resize_ne.cur");
+        private Cursor CursorLR = new Cursor("resize_nw.cur");
 
         #endregion "Member Variables"
 
@@ -470,14 +479,12 @@ namespace JalsaNo
             g.CompositingMode = CompositingMode.SourceOver; //blends onto the images pixels
 
             // Creates the rubout brush and pen on first use, and only when the picture box has an
-            // image to sample from.
+            // image to sample from. Without one, the line is drawn with the outline pen below.
             if (staticTextureBrush == null && staticPenRubout == null)
             {
                 if (pictureBox.Image != null)
                     //blank out first
                     resetStaticTextureBrush();
-                else
-                    g.Dispose();
 
             }
 
@@ -497,6 +504,7 @@ namespace JalsaNo
             Pen pen = new Pen(Color, Width);
             pen.DashStyle = DashStyle;
             g.DrawLine(pen, p1, p2);
+            pen.Dispose();
 
         }
 
@@ -524,8 +532,6 @@ namespace JalsaNo
                 if (pictureBox.Image != null)
                     //blank out first
                     resetStaticTextureBrush();
-                else
-                    g.Dispose();
 
             }
 
@@ -558,6 +564,7 @@ namespace JalsaNo
             mid.Y -= ((p2.X - p1.X) / 10) + 1;
             Point[] pts = { p1, mid, p2 };
             g.DrawCurve(pen, pts);
+            pen.Dispose();
         }
 
         /// <summary>
@@ -684,9 +691,9 @@ namespace JalsaNo
 
             Point point = new Point(e.X, e.Y);
 
-            // A release past the right or bottom edge of the picture box discards the drag. The
-            // refresh wipes the outline and nothing is stored.
-            if (point.X > this.pictureBox.Bounds.Width + this.pictureBox.Bounds.X || point.Y > this.pictureBox.Bounds.Height + this.pictureBox.Bounds.Y)
+            // A release past an edge of the picture box discards the drag. The point is in the
+            // box's own coordinates. The refresh wipes the outline and nothing is stored.
+            if (point.X < 0 || point.Y < 0 || point.X > this.pictureBox.Width || point.Y > this.pictureBox.Height)
             {
                 this.pictureBox.Refresh();
                 bDone = true;

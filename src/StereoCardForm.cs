@@ -118,6 +118,7 @@ namespace JalsaNo
 			g.SetClip(new Rectangle(20, 342, (int)Math.Min(size.Width+40, 350), (int)size.Height));
 			g.DrawString(s, f, fg, 30, 342);
 			g.ResetTransform();
+			f.Dispose();
 		}
 
 		public void DrawLeftCaption(Graphics g)
@@ -139,6 +140,7 @@ namespace JalsaNo
 			g.SetClip(new Rectangle(0, 0, (int)(size.Width + 40), (int)size.Height));
 			g.DrawString(s, f, fg, 0, 0);
 			g.ResetTransform();
+			f.Dispose();
 		}
 
 		public void DoDraw(Graphics g, Rectangle rect)
@@ -188,6 +190,10 @@ namespace JalsaNo
 			g.RotateTransform(90);
 			g.DrawString("www.stereo-card.example", f, Brushes.Black , 0, 0);
 			g.ResetTransform();
+			p.Dispose();
+			pw.Dispose();
+			path.Dispose();
+			f.Dispose();
 		}
 
 		#endregion
@@ -475,9 +481,10 @@ namespace JalsaNo
         private void textBox1_TextChanged(object sender, EventArgs e)
         {
             // Invalidates the caption strip and also draws the caption immediately on a new
-            // Graphics so typing shows without waiting for the paint.
+            // Graphics, released afterwards, so typing shows without waiting for the paint.
             pbScreenCard.Invalidate(new Rectangle(0, 330, 450, 20));
-            DrawCaption(pbScreenCard.CreateGraphics());
+            using (Graphics g = pbScreenCard.CreateGraphics())
+                DrawCaption(g);
         }
 
         private void numSeptum_ValueChanged(object sender, EventArgs e)
@@ -489,7 +496,8 @@ namespace JalsaNo
         {
             // Covers the strip where the rotated left caption is drawn.
             pbScreenCard.Invalidate(new Rectangle(0, 0, 100, 350));
-            DrawLeftCaption(pbScreenCard.CreateGraphics());
+            using (Graphics g = pbScreenCard.CreateGraphics())
+                DrawLeftCaption(g);
         }
 	}
 }

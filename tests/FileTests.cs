@@ -32,7 +32,12 @@ namespace JalsaNo.Tests
 				Assert.Equal(right, form.ImageRightPath);
 				Ui.AssertColor(Red, Center(Ui.Get<PictureBox>(form, "pictureBox1").Image), 4);
 				Ui.AssertColor(Green, Center(Ui.Get<PictureBox>(form, "pictureBox2").Image), 4);
+				// A file that is no image leaves the shown picture, its crop and its path as they were.
+				form.SelectionRectLeft.Selection = new UnitCrop(0.25f, 0.25f, 0.75f, 0.75f);
 				Ui.Answer(() => Ui.Click(form, "menuItem2_Click"), Ui.File(text, 2), Ui.Expect("Unable to open file"));
+				Assert.Equal(left, form.ImageLeftPath);
+				PictureBox box = Ui.Get<PictureBox>(form, "pictureBox1");
+				Assert.True(FileTests.RedNear(Ui.Snapshot(box), box.Width / 2, box.Height / 4));
 			}
 		}
 
@@ -143,17 +148,26 @@ namespace JalsaNo.Tests
 		}
 
 		[Fact]
-		public void OpeningAFileThatIsNoProjectShowsItsMessage()
+		public void AProjectThatCannotBeOpenedOrSavedShowsItsMessage()
 		{
-			string other = Path.Combine(Ui.Folder, "other.c3d"), broken = Path.Combine(Ui.Folder, "broken.c3d");
+			string other = Path.Combine(Ui.Folder, "other.c3d"), broken = Path.Combine(Ui.Folder, "broken.c3d"), missing = Path.Combine(Ui.Folder, "missing.c3d");
 			Directory.CreateDirectory(Ui.Folder);
 			File.WriteAllText(other, "<?xml version=\"1.0\"?><OtherProject style=\"0\" />");
 			File.WriteAllText(broken, "not xml");
+			File.WriteAllText(missing, "<?xml version=\"1.0\"?><JalsaNoProject style=\"0\"><LeftFile path=\"" + Path.Combine(Ui.Folder, "gone.png") + "\" /></JalsaNoProject>");
 			using (Form1 form = new Form1())
 			{
 				form.Show();
 				Ui.Answer(() => Ui.Click(form, "menuItem8_Click"), Ui.File(other), Ui.Expect("Unable to open file"));
 				Ui.Answer(() => Ui.Click(form, "menuItem8_Click"), Ui.File(broken), Ui.Expect("Error opening project file"));
+				// Nothing to save before both pictures are open.
+				Ui.Answer(() => Ui.Click(form, "menuItem14_Click"), Ui.File(Path.Combine(Ui.Folder, "empty.c3d")), Ui.Expect("Unable to open file"));
+			}
+			string left = Ui.Picture("kept-left.png", 200, 200, Red);
+			using (Form1 form = Ui.Open(left, Ui.Picture("kept-right.png", 200, 200, Green)))
+			{
+				Ui.Answer(() => Ui.Click(form, "menuItem8_Click"), Ui.File(missing), Ui.Expect("Unable to open file"));
+				Assert.Equal(left, form.ImageLeftPath);
 			}
 		}
 

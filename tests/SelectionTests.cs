@@ -89,6 +89,18 @@ namespace JalsaNo.Tests
 		}
 
 		[Fact]
+		public void ACropIsOutlinedOnABoxWithoutAPicture()
+		{
+			using (Form1 form = OpenPair("no-picture"))
+			{
+				PictureBox box = Ui.Get<PictureBox>(form, "pictureBox1");
+				form.SelectionRectLeft.Selection = new UnitCrop(0.25f, 0.25f, 0.75f, 0.75f);
+				box.Image = null;
+				Assert.True(FileTests.RedNear(Ui.Snapshot(box), box.Width / 2, box.Height / 4));
+			}
+		}
+
+		[Fact]
 		public void ChangingTheStyleClearsBothCropsAndAReleaseOutsideStoresNothing()
 		{
 			using (Form1 form = OpenPair("clear"))
@@ -97,6 +109,8 @@ namespace JalsaNo.Tests
 				float size = box.Width;
 				Ui.Drag(box, 20, 30, 120, 90);
 				Ui.Drag(box, 150, 150, box.Width + box.Left + 20, 200);
+				Ui.Drag(box, 150, 150, box.Width + 2, 200);
+				Ui.Drag(box, 150, 150, -10, 100);
 				AssertCrop(form.SelectionRectLeft.Selection, size, 20, 30, 120, 90);
 
 				Ui.Get<ComboBox>(form, "cbSelectionStyle").SelectedIndex = 1;
