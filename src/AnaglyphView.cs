@@ -330,7 +330,7 @@ namespace JalsaNo
 			this.Menu = this.mainMenu1;
 			this.Name = "AnaglyphView";
 			this.Text = "Anaglyph View";
-			this.Load += new System.EventHandler(this.AnaglyphColorView_Load);
+			this.Load += new System.EventHandler(this.AnaglyphView_Load);
 			((System.ComponentModel.ISupportInitialize)(this.tbHorizontal)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.tbVertical)).EndInit();
 			this.ResumeLayout(false);
@@ -338,11 +338,11 @@ namespace JalsaNo
 		}
 		#endregion
 
-		private void AnaglyphColorView_Load(object sender, System.EventArgs e)
+		private void AnaglyphView_Load(object sender, System.EventArgs e)
 		{
 		}
 
-		private void AnaglyphColorView_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void AnaglyphView_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 		}
 

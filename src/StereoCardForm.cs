@@ -300,7 +300,7 @@ namespace JalsaNo
 			this.tbCaption.Size = new System.Drawing.Size(320, 20);
 			this.tbCaption.TabIndex = 6;
 			this.tbCaption.Text = "";
-			this.tbCaption.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
+			this.tbCaption.TextChanged += new System.EventHandler(this.tbCaption_TextChanged);
 			// 
 			// label1
 			// 
@@ -478,7 +478,7 @@ namespace JalsaNo
 
         }
 
-        private void textBox1_TextChanged(object sender, EventArgs e)
+        private void tbCaption_TextChanged(object sender, EventArgs e)
         {
             // Invalidates the caption strip and also draws the caption immediately on a new
             // Graphics, released afterwards, so typing shows without waiting for the paint.
