@@ -108,7 +108,7 @@ namespace JalsaNo
 				}
 				return;
 			}
-			Graphics g = Pg1;
+			Graphics g = PictureBoxGraphics;
 			if (mode || bLeftMove)
 			{
 				DrawXorSelection(g, Selection, true);

@@ -23,13 +23,13 @@ namespace JalsaNo
         /// </summary>
         public void InitializeComponent()
         {
-            mu = new MouseEventHandler(this.pictureBox_MouseUp);
-            mm = new MouseEventHandler(this.pictureBox_MouseMove);
-            md = new MouseEventHandler(this.pictureBox_MouseDown);
+            mouseUpHandler = new MouseEventHandler(this.pictureBox_MouseUp);
+            mouseMoveHandler = new MouseEventHandler(this.pictureBox_MouseMove);
+            mouseDownHandler = new MouseEventHandler(this.pictureBox_MouseDown);
 
-            pictureBox.MouseUp += mu;
-            pictureBox.MouseMove += mm;
-            pictureBox.MouseDown += md;
+            pictureBox.MouseUp += mouseUpHandler;
+            pictureBox.MouseMove += mouseMoveHandler;
+            pictureBox.MouseDown += mouseDownHandler;
         }
 
         /// <summary>
@@ -37,13 +37,13 @@ namespace JalsaNo
         /// </summary>
         public void UnInitializeComponent()
         {
-            pictureBox.MouseUp -= mu;
-            pictureBox.MouseMove -= mm;
-            pictureBox.MouseDown -= md;
+            pictureBox.MouseUp -= mouseUpHandler;
+            pictureBox.MouseMove -= mouseMoveHandler;
+            pictureBox.MouseDown -= mouseDownHandler;
 
-            mu = null;
-            mm = null;
-            md = null;
+            mouseUpHandler = null;
+            mouseMoveHandler = null;
+            mouseDownHandler = null;
             staticTextureBrush = null;
             staticPenRubout = null;
             pictureBox = null;
@@ -265,7 +265,7 @@ namespace JalsaNo
             // picture box Graphics that is released afterwards.
             bool mDone = bDone;
             bDone = false;
-            using (Graphics g = Pg1)
+            using (Graphics g = PictureBoxGraphics)
                 DrawXorSelection(g, Selection, false);
             bDone = mDone;
         }
@@ -349,20 +349,20 @@ namespace JalsaNo
         /// <summary>
         /// Mouseup handler variable which bounds the WindowsFormsControl (the picturebox) eventhandler to the internal methods for the selecting class
         /// </summary>
-        protected MouseEventHandler mu;
+        protected MouseEventHandler mouseUpHandler;
         /// <summary>
         /// Mousemove handler variable which bounds the WindowsFormsControl (the picturebox) eventhandler to the internal methods for the selecting class
         /// </summary>
-        protected MouseEventHandler mm;
+        protected MouseEventHandler mouseMoveHandler;
         /// <summary>
         /// Mousedown handler variable which bounds the WindowsFormsControl (the picturebox) eventhandler to the internal methods for the selecting class
         /// </summary>
-        protected MouseEventHandler md;
+        protected MouseEventHandler mouseDownHandler;
 
         /// <summary>
         /// graphics object for the selection rect that point sto the picturebox's graphics
         /// </summary>
-        protected Graphics pg1 = null;
+        protected Graphics pictureBoxGraphics = null;
 
         #endregion "Delegates"
 
@@ -745,9 +745,9 @@ namespace JalsaNo
         #endregion "Function Templates"
 
         /// <summary>
-        /// reads the PictureBox DeviceContext and creates an IGraphics object
+        /// reads the PictureBox DeviceContext and creates a Graphics object
         /// </summary>
-        private Graphics Pg1
+        private Graphics PictureBoxGraphics
         {
             get
             {
@@ -755,15 +755,15 @@ namespace JalsaNo
                 {
                     // Every read creates a new Graphics on the picture box. Anything drawn with it
                     // is lost on the next repaint. The getter returns null if creation fails.
-                    pg1 = pictureBox.CreateGraphics();
+                    pictureBoxGraphics = pictureBox.CreateGraphics();
                 }
                 catch
                 {
-                    pg1 = null;
+                    pictureBoxGraphics = null;
                 }
 
 
-                return pg1;
+                return pictureBoxGraphics;
 
             }
         }
