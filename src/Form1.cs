@@ -1012,11 +1012,11 @@ namespace JalsaNo
 			// moved across.
 			CheckSizes();
 
-			UnitCrop selTypeL = selectionRectLeft.Selection;
+			UnitCrop cropL = selectionRectLeft.Selection;
 
-			SelectionRect.SelectionTypes _tSelTypeL = selectionRectLeft.SelectionType;
-			UnitCrop selTypeR = selectionRectRight.Selection;
-			SelectionRect.SelectionTypes _tSelTypeR = selectionRectRight.SelectionType;
+			SelectionRect.SelectionTypes typeL = selectionRectLeft.SelectionType;
+			UnitCrop cropR = selectionRectRight.Selection;
+			SelectionRect.SelectionTypes typeR = selectionRectRight.SelectionType;
 
 			string fnStringL = selectionRectLeft.FilePath;
 			string fnStringR = selectionRectRight.FilePath;
@@ -1025,25 +1025,25 @@ namespace JalsaNo
 			selectionRectLeft = null;
             // Each side gets the other side's selection type and crop. This keeps the user's marks
             // with the image they were drawn on.
-            selectionRectLeft = new SelectionRect(this, false, _tSelTypeR, true);
+            selectionRectLeft = new SelectionRect(this, false, typeR, true);
             selectionRectLeft.Color = Color.Red;
 			selectionRectLeft.Width = 2;
 			selectionRectLeft.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
 			selectionRectLeft.PictureBox = this.pictureBox1;
 			selectionRectLeft.InitializeComponent();
-			selectionRectLeft.Selection = selTypeR;
+			selectionRectLeft.Selection = cropR;
 			selectionRectLeft.FilePath = fnStringR;
 			this.ImageLeftPath = fnStringR;
 
 			selectionRectRight.UnInitializeComponent();
 			selectionRectRight = null;
-			selectionRectRight = new SelectionRect(this, true, _tSelTypeL, false);
+			selectionRectRight = new SelectionRect(this, true, typeL, false);
 			selectionRectRight.Color = Color.Red;
 			selectionRectRight.Width = 2;
 			selectionRectRight.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
 			selectionRectRight.PictureBox = this.pictureBox2;
 			selectionRectRight.InitializeComponent();
-			selectionRectRight.Selection = selTypeL;
+			selectionRectRight.Selection = cropL;
 			selectionRectRight.FilePath = fnStringL;
 			this.ImageRightPath = fnStringL;
 
