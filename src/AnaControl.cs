@@ -58,7 +58,7 @@ namespace JalsaNo
 													  mode, CurrentMode);
 				// The form grows by a fixed margin around the display image, so 640x480 becomes
 				// 715x565. View must already be set.
-				Size sz = ((Image)leftDisplayBitmap).Size; ;
+				Size sz = leftDisplayBitmap.Size;
 				sz.Height += 85;
 				sz.Width += 75;
 				View.Size = sz;

@@ -106,8 +106,8 @@ namespace JalsaNo
 
 			// The shift is kept in display pixels and is scaled to the full-size image by the same
 			// ratio. A shift of 32 on a 640-wide display becomes 160 on a 3200-wide image.
-			float hratio = ((float) anaShift.X/(float)AnaController.LeftDisplayBitmap.Width);
-			float vratio = ((float) anaShift.Y/(float)AnaController.LeftDisplayBitmap.Height);
+			float hratio = ((float) anaShift.X/AnaController.LeftDisplayBitmap.Width);
+			float vratio = ((float) anaShift.Y/AnaController.LeftDisplayBitmap.Height);
 
 			Point saveShift = new Point((int) (AnaController.LeftBitmap.Width*hratio), (int) (AnaController.LeftBitmap.Height*vratio));
 
@@ -353,8 +353,8 @@ namespace JalsaNo
 			// The shift is stored in display pixels and the preview is redrawn. Save converts the
 			// shift to full size.
 			anaShift.Y = Y;
-			float hratio = ((float) anaShift.X/(float)AnaController.LeftDisplayBitmap.Width);
-			float vratio = ((float) anaShift.Y/(float)AnaController.LeftDisplayBitmap.Height);
+			float hratio = ((float) anaShift.X/AnaController.LeftDisplayBitmap.Width);
+			float vratio = ((float) anaShift.Y/AnaController.LeftDisplayBitmap.Height);
 
 			Point anaAdjSource = new Point((int) (AnaController.LeftBitmap.Width*hratio), (int) (AnaController.LeftBitmap.Height*vratio));
 			ShowAna();
@@ -367,8 +367,8 @@ namespace JalsaNo
 			Point adjSource = new Point(anaShift.X, anaShift.Y);
 			anaShift.X = X;
 
-			float hratio = ((float) anaShift.X/(float)AnaController.LeftDisplayBitmap.Width);
-			float vratio = ((float) anaShift.Y/(float)AnaController.LeftDisplayBitmap.Height);
+			float hratio = ((float) anaShift.X/AnaController.LeftDisplayBitmap.Width);
+			float vratio = ((float) anaShift.Y/AnaController.LeftDisplayBitmap.Height);
 
 			Point anaAdjSource = new Point((int) (AnaController.LeftBitmap.Width*hratio), (int) (AnaController.LeftBitmap.Height*vratio));
 			ShowAna();

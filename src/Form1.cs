@@ -383,7 +383,7 @@ namespace JalsaNo
 							// Any non-zero style maps to selection type 1, so an out-of-range
 							// style still gets a Holmes-type selection. It would still throw at
 							// the combo box assignment above.
-							SelectionRectLeft.SelectionType = (SelectionRect.SelectionTypes)( selectMode == 0 ? 0 : 1);
+							SelectionRectLeft.SelectionType = (selectMode == 0 ? SelectionRect.SelectionTypes.Arbitrary : SelectionRect.SelectionTypes.Holmes);
                             SelectionRectLeft.Selection.Left = float.Parse(node2.Attributes.GetNamedItem("left").Value);
                             SelectionRectLeft.Selection.Top = float.Parse(node2.Attributes.GetNamedItem("top").Value);
                             SelectionRectLeft.Selection.Bottom = float.Parse(node2.Attributes.GetNamedItem("bottom").Value);
@@ -404,7 +404,7 @@ namespace JalsaNo
 					{
                         if (node2.Name == "Selection")
                         {
-                            SelectionRectRight.SelectionType = (SelectionRect.SelectionTypes)(selectMode == 0 ? 0 : 1);
+                            SelectionRectRight.SelectionType = (selectMode == 0 ? SelectionRect.SelectionTypes.Arbitrary : SelectionRect.SelectionTypes.Holmes);
                             SelectionRectRight.Selection.Left = float.Parse(node2.Attributes.GetNamedItem("left").Value);
                             SelectionRectRight.Selection.Top = float.Parse(node2.Attributes.GetNamedItem("top").Value);
                             SelectionRectRight.Selection.Bottom = float.Parse(node2.Attributes.GetNamedItem("bottom").Value);

@@ -167,7 +167,7 @@ namespace JalsaNo
                 staticTextureBrush = new TextureBrush(pictureBox.Image);
                 // The rubout pen is two pixels wider than the outline pen, so repainting from the
                 // image covers the whole drawn line.
-                staticPenRubout = new Pen(staticTextureBrush, (float)Width + 2);
+                staticPenRubout = new Pen(staticTextureBrush, Width + 2);
             }
         }
 
@@ -185,7 +185,7 @@ namespace JalsaNo
                 staticTextureBrush = new TextureBrush(img);
                 // Same as the overload above, but samples the given image instead of the one shown
                 // in the picture box.
-                staticPenRubout = new Pen(staticTextureBrush, (float)Width + 2);
+                staticPenRubout = new Pen(staticTextureBrush, Width + 2);
             }
         }
 

@@ -94,10 +94,10 @@ namespace JalsaNo
 		{
 			// Widens the crop by 0.05 on every side, so a crop of 0.1 to 0.9 becomes 0.05 to 0.95;
 			// values may go below 0 or above 1.
-			Left -= (float)0.05;
-			Right += (float)0.05;
-			Top -= (float)0.05;
-			Bottom += (float)0.05;
+			Left -= 0.05f;
+			Right += 0.05f;
+			Top -= 0.05f;
+			Bottom += 0.05f;
 		}
 
 		public void StartSkew()
@@ -140,7 +140,7 @@ namespace JalsaNo
 		{
 			// Raises the top by a tenth of the scaled Y and adds the same to the height, so the
 			// bottom edge stays put.
-			int off = (int)((float)(Y*width)*0.1);
+			int off = (int)(Y*width*0.1);
 			return new Rectangle((int)(X*width), (int)(Y*width) - off, (int)(Width*width), (int)(Height*width) + off);
 		}
 
@@ -155,7 +155,7 @@ namespace JalsaNo
 		{
 			int max = Math.Max(width, height);
 			// This overload takes its extra tenth from the scaled width rather than Y.
-			int off = (int)((float)(Width*max)*0.1);
+			int off = (int)(Width*max*0.1);
 			return new Rectangle((int)((X - offs.X)*max), (int)((Y - offs.Y)*max) - off, (int)(Width*max), (int)(Height*max) + off);
 		}
 
@@ -228,7 +228,7 @@ namespace JalsaNo
 		{
 			if (bounds.Width == 0 || bounds.Height == 0)
 				return new PointF(0, 0);
-			PointF r = new PointF((float)(p.X)/(float)(bounds.Width), (float)(p.Y)/(float)(bounds.Height));
+			PointF r = new PointF((float)p.X/bounds.Width, (float)p.Y/bounds.Height);
 			return r;
 		}
 
