@@ -348,29 +348,16 @@ namespace JalsaNo
 
 		private void ShiftY(int Y)
 		{
-			Point adjSource = new Point(anaShift.X, anaShift.Y);
-
 			// The shift is stored in display pixels and the preview is redrawn. Save converts the
 			// shift to full size.
 			anaShift.Y = Y;
-			float hratio = ((float) anaShift.X/AnaController.LeftDisplayBitmap.Width);
-			float vratio = ((float) anaShift.Y/AnaController.LeftDisplayBitmap.Height);
-
-			Point anaAdjSource = new Point((int) (AnaController.LeftBitmap.Width*hratio), (int) (AnaController.LeftBitmap.Height*vratio));
 			ShowAna();
 
 		}
 
 		private void ShiftX(int X)
 		{
-
-			Point adjSource = new Point(anaShift.X, anaShift.Y);
 			anaShift.X = X;
-
-			float hratio = ((float) anaShift.X/AnaController.LeftDisplayBitmap.Width);
-			float vratio = ((float) anaShift.Y/AnaController.LeftDisplayBitmap.Height);
-
-			Point anaAdjSource = new Point((int) (AnaController.LeftBitmap.Width*hratio), (int) (AnaController.LeftBitmap.Height*vratio));
 			ShowAna();
 		}
 

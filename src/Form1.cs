@@ -881,21 +881,17 @@ namespace JalsaNo
 			stereoCardForm.StereoController.NativeSlop = slop;
 
 			// calculate the scroll bounds
-			Rectangle outerRect = new Rectangle();
-
-			outerRect = rectTrack2Abs;
+			Rectangle outerRect = rectTrack2Abs;
 
 			int top = halfSlop, right = halfSlop, left = halfSlop, bottom = halfSlop;
 
 			outerRect.X -= halfSlop;
 			outerRect.Y -= halfSlop;
 			outerRect.Width += left + halfSlop;
-			bottom = halfSlop;
 			outerRect.Height += top + halfSlop;
-			right = halfSlop;
 
 			// set our scroll bounds
-			stereoCardForm.SetScrollBounds(top, right, left, bottom); 
+			stereoCardForm.SetScrollBounds(top, bottom, left, right); 
 
 			// Only the right image gets the wider outer rectangle, so it can be scrolled against
 			// the fixed left crop within the scroll bounds set above.
@@ -920,12 +916,6 @@ namespace JalsaNo
 				selectionRectLeft.Selection = new UnitCrop(bounds1);
 				selectionRectRight.Selection = new UnitCrop(bounds2);
 			}
-
-            // calculate the bounds that would be printed
-			Rectangle rectTrack2Abs = selectionRectRight.Selection.AbsoluteRect(pictureBox1.Width, pictureBox1.Height);
-			Rectangle rectTrack1Abs = selectionRectLeft.Selection.AbsoluteRect(pictureBox1.Width, pictureBox1.Height);
-
-			int refSize = rectTrack2Abs.X;
 
 			// This requires a stereo card form, which PrintCard checks before calling.
 			stereoCardForm.Print();
@@ -981,15 +971,11 @@ namespace JalsaNo
 		/// </summary>
 		private bool IsAnaglyphViewVisible()
 		{
-			const bool bVisible = true;
-
-			return ( ((anaglyphColorForm != null) && (anaglyphColorForm.Visible == bVisible))  ? true : false);
+			return anaglyphColorForm != null && anaglyphColorForm.Visible;
 		}
 		private bool IsStereoCardViewVisible()
 		{
-			const bool bVisible = true;
-
-			return ( ((stereoCardForm != null) && (stereoCardForm.Visible == bVisible))  ? true : false);
+			return stereoCardForm != null && stereoCardForm.Visible;
 		}
 
 		private void menuItem7_Click(object sender, System.EventArgs e)

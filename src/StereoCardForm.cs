@@ -422,7 +422,6 @@ namespace JalsaNo
 
 		public void Print()
 		{
-			ImageHelpers h = new ImageHelpers();
 			PrintDialog pDialog = new PrintDialog();
 			PrinterSettings pSettings = new PrinterSettings();
 			pDialog.PrinterSettings = pSettings;
